@@ -80,11 +80,14 @@ public static class Play {
 
 	static float F (string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	// By name or path ("Zombie(Clone)1/Spine"), an active object first, else an inactive one, else the
-	// first active one whose name begins so.
+	// By name, an active object first, else an inactive one, else the first active one whose name begins
+	// so; then down a path of child names ("Zombie(Clone)1/Spine").
 	static GameObject Find (string name) {
-		GameObject g = GameObject.Find(name) ?? Host.Objects.FirstOrDefault(o => o.name == name)
-			?? Host.Objects.FirstOrDefault(o => o.activeInHierarchy && o.name.StartsWith(name));
+		string[] path = name.Split('/');
+		GameObject g = GameObject.Find(path[0]) ?? Host.Objects.FirstOrDefault(o => o.name == path[0])
+			?? Host.Objects.FirstOrDefault(o => o.activeInHierarchy && o.name.StartsWith(path[0]));
+		foreach (string part in path.Skip(1))
+			g = g?.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(c => c.name == part);
 		if (g == null) throw new ArgumentException("no object " + name);
 		return g;
 	}

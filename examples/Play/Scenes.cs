@@ -59,6 +59,7 @@ public static class Scenes {
 		menu.pcButtons = Obj("PcButtons");
 		Label("PcHint", menu.pcButtons.transform, "Mouse: click a button");
 		menu.xboxButtons = Obj("XboxButtons");
+		menu.xboxButtons.SetActive(false);
 		Label("XboxHint", menu.xboxButtons.transform, "Pad: A to choose");
 	}
 
