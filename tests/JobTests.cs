@@ -157,11 +157,13 @@ public class JobTests {
 	public void KeypadOpensTheGateOnlyWithTheKeycode () {
 		string output = Game.Run("load SL01-Backyard\nwait 0.04\ntouch Victoria Keypad\npress Use\nsend Victoria EvtDontKnowReady\nwait 1\nleave Victoria Keypad\n");
 		Assert.Contains("anim [Victoria] isNotKnowing trigger\nsound [VerbalSound] noCode1", output);
-		Assert.Equal(0, Game.Get<Transform>("Gate").position.y);
+		Assert.Equal(1.4f, Game.Get<Transform>("Gate").position.z);
 		output = Game.Run(Game.PickUp("Keycode") + "touch Victoria Keypad\npress Use\nsend Victoria EvtUsingKeypadReady\nwait 1");
 		Assert.Contains("anim [Victoria] isUsingKeypad trigger\nsound [Keypad] keypadBeep", output);
 		Assert.Contains("sound [Gate] gateMotor", output);
-		Assert.Equal(-0.7f, Game.Get<Transform>("Gate").position.y, 2);
+		Assert.Equal(2.1f, Game.Get<Transform>("Gate").position.z, 2);
+		Game.Run("wait 3");
+		Assert.InRange(Game.Get<Transform>("Gate").position.z, 3.8f, 3.82f);
 	}
 
 	[Fact]

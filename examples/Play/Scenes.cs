@@ -180,7 +180,9 @@ public static class Scenes {
 		At(Obj("Target2", null, "Target"), -10, 0, -10);
 		At(Obj("Target3", null, "Target"), 0, 0, 15);
 
-		GameObject gate = At(Obj("Gate"), 10, 0, 0);
+		// The gate stands turned so that its local down is the world's forward: it slides open until z 3.8.
+		GameObject gate = At(Obj("Gate"), 10, 0, 1.4f);
+		gate.transform.rotation = Quaternion.Euler(270, 0, 0);
 		gate.AddComponent<BoxCollider>();
 		Sound(gate, "gateMotor");
 		GameObject keypad = At(Obj("Keypad", null, "Keypad"), 8, 1, 0);
