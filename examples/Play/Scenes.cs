@@ -127,6 +127,8 @@ public static class Scenes {
 		camera.AddComponent<FollowPlayer>().player = victoria.transform;
 
 		List<GameObject> items = new List<GameObject>();
+		List<string> pickups = new List<string> { "Food", "Radio", "Chemical", "Keycode", "CarKeys" };
+		if (joymart) pickups.AddRange(new[] { "Wine", "ToiletPaper" });
 		foreach (string row in new[] {
 			"Picture|picture|20|A faded photo of a family.|", "Note|note|20|Run! They are everywhere.|",
 			"Food|food|20|A can of beans. Heals 5.|Eat", "Keycode|keycode|1|The code of the gate's keypad.|",
@@ -137,8 +139,7 @@ public static class Scenes {
 			GameObject prefab = Item(f);
 			Host.Prefab(prefab);
 			items.Add(prefab);
-			if (Array.IndexOf(joymart ? new[] { "Food", "Radio", "Chemical", "Keycode", "CarKeys", "Wine", "ToiletPaper" } : new[] { "Food", "Radio", "Chemical", "Keycode", "CarKeys" }, f[0]) >= 0)
-				At(Item(f), items.Count * 2 - 4, 0, 3);
+			if (pickups.Contains(f[0])) At(Item(f), items.Count * 2 - 4, 0, 3);
 		}
 		itemManager.allItems = items.ToArray();
 

@@ -34,7 +34,7 @@ namespace UnityEngine {
 		// A parameter that was never set reads as false or 0.
 		void Set (string name, object value) {
 			object was = parameters.GetValueOrDefault(name) ?? (value is bool ? false : value is float ? (object)0f : null);
-			if (!Equals(was, value) && Host.animating != null) Host.animating(this, name, value);
+			if (!Equals(was, value)) Host.Animated(this, name, value);
 			parameters[name] = value;
 		}
 
@@ -46,7 +46,7 @@ namespace UnityEngine {
 		public void ResetTrigger (string name) { parameters.Remove(name); }
 
 		public void Play (string stateName, int layer = -1, float normalizedTime = 0) {
-			if (state != stateName && Host.animating != null) Host.animating(this, "state", stateName);
+			if (state != stateName) Host.Animated(this, "state", stateName);
 			state = stateName;
 		}
 
@@ -64,8 +64,8 @@ namespace UnityEngine {
 	}
 
 	public class Animation : Behaviour {
-		public void CrossFade (string animation) { if (Host.animating != null) Host.animating(this, "state", animation); }
-		public void PlayQueued (string animation) { if (Host.animating != null) Host.animating(this, "queued", animation); }
+		public void CrossFade (string animation) { Host.Animated(this, "state", animation); }
+		public void PlayQueued (string animation) { Host.Animated(this, "queued", animation); }
 	}
 
 	public class LineRenderer : Behaviour {

@@ -34,6 +34,8 @@ namespace UnityEngine {
 
 		internal static bool Live (GameObject g) { return !g.IsPrefab && g.activeInHierarchy; }
 
+		internal static void Animated (Component c, string name, object value) { if (animating != null) animating(c, name, value); }
+
 		public static void Prefab (GameObject g) { g.prefab = true; }
 		public static void Hold (string name, float value) {
 			if (value > 0 && Input.Get(name) <= 0) Input.pressedAt[name] = Input.frame + 1;
@@ -109,6 +111,9 @@ namespace UnityEngine {
 				foreach (Object o in doomed.ToArray()) Kill(o);
 				doomed.Clear();
 				if (pendingScene != null) Load();
+				invokes.RemoveAll(c => c.target.destroyed);
+				routines.RemoveAll(r => r.owner.destroyed);
+				contacts.RemoveAll(c => c[0].destroyed || c[1].destroyed);
 			}
 		}
 
@@ -123,9 +128,6 @@ namespace UnityEngine {
 			} else if (o is Component k) {
 				k.gameObject.components.Remove(k);
 			}
-			invokes.RemoveAll(c => c.target.destroyed);
-			routines.RemoveAll(r => r.owner.destroyed);
-			contacts.RemoveAll(c => c[0].destroyed || c[1].destroyed);
 		}
 
 		static void Load () {
