@@ -88,7 +88,7 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 		public static Camera main {
-			get { return Host.objects.Where(g => Host.Live(g) && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+			get { return GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
 		}
 
 		/// <summary>A top-down camera of one unit a pixel: a straight-down ray through (x, y) of the screen.</summary>
