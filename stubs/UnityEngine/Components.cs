@@ -69,8 +69,7 @@ namespace UnityEngine {
 	}
 
 	public class LineRenderer : Behaviour {
-		Vector3[] positions = new Vector3[2];
-		public void SetPosition (int index, Vector3 position) { positions[index] = position; }
+		public void SetPosition (int index, Vector3 position) { }
 	}
 
 	/// <summary>Walks straight to its destination at its speed.</summary>
