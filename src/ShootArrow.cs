@@ -49,7 +49,7 @@ public class ShootArrow : MonoBehaviour {
 		// Releasing the button with any built-up force ends aiming; an arrow is only shot when one
 		// is on the bow, but the aim state is reset either way.
 		if (!Input.GetMouseButton (0) && force > 0) {
-			if (currArrow != null) {
+			if (currArrow != null && !hasFired) {
 				Shoot ();
 			}
 			animator.enabled = true;

@@ -326,5 +326,7 @@ public class JobTests {
 		Assert.Contains("anim [Bow] state ArmatureAction_002\nanim [Bow] queued Animation1\nanim [Bow] isAiming False", output);
 		Assert.EndsWith("[Bow] line off\n", output);
 		Assert.Equal(35, GameObject.Find("BowArrow(Clone)").GetComponent<Rigidbody>().velocity.magnitude, 3);
+		// Drawing again without loading another arrow shoots nothing.
+		Assert.DoesNotContain("ArmatureAction_002", Game.Run("hold mouse0 1\nwait 1\nhold mouse0 0\nwait 0.04"));
 	}
 }
