@@ -47,7 +47,10 @@ public class ZombieController : MonoBehaviour {
 		// Animation speed is 0.5 plus half the difficulty plus up to 1 at random; at difficulty 2
 		// this gives 1.5 to 2.5.
 		animator.SetFloat ("speedModifier", 0.5f + PlayerPrefs.GetFloat("difficulty") / 2 + Random.value);
-		stabbingSound = gameObject.GetComponentInChildren<AudioSource>();
+		// The root's own source plays the walk and attack clips; the stabbing sound is a child's.
+		foreach (AudioSource source in gameObject.GetComponentsInChildren<AudioSource>()) {
+			if (source.gameObject != gameObject) stabbingSound = source;
+		}
 		audioSource = gameObject.GetComponent<AudioSource>();
 
 		if (zombieState == ZombieState.isCrawling) {

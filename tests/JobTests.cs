@@ -256,7 +256,7 @@ public class JobTests {
 		zombie.inventory.Stash(((GameObject)Object.Instantiate(Game.Get<InventoryItemManager>("_GameManager").GetPrefab(InventoryItemType.note))).GetComponent<InventoryItem>(), false);
 		InventoryItem[] loot = zombie.inventory.items.ToArray();
 		string output = Game.Run(Game.Shoot("Arrow1") + "move \"" + zombie.name + "\" 5 0 5\nhit \"" + zombie.name + "/Spine\" Arrow(Clone)\nwait 2.9");
-		Assert.Contains("anim [" + zombie.name + "] isDead True\n[KillsText] 1", output);
+		Assert.Contains("sound [StabbingSound] stabbing\nanim [" + zombie.name + "] isDead True\n[KillsText] 1", output);
 		Assert.All(loot, item => Assert.True(item.gameObject.activeSelf && (item.transform.position - zombie.transform.position).magnitude < 0.3f));
 		Assert.Null(GameObject.Find("ZombieVapor(Clone)"));
 		output = Game.Run("wait 0.2\nmove ZombieVapor(Clone) 0 0 0\ntouch Victoria ZombieVapor(Clone)\nwait 2");

@@ -152,6 +152,7 @@ public static class Scenes {
 		Host.Prefab(zombie);
 		zombie.AddComponent<Animator>();
 		Sound(zombie).loop = true;
+		Sound(Obj("StabbingSound", zombie.transform), "stabbing");
 		zombie.AddComponent<CapsuleCollider>();
 		zombie.AddComponent<BoxCollider>();
 		ZombieController zombieController = zombie.AddComponent<ZombieController>();
