@@ -96,9 +96,15 @@ public class InventoryItemManager : MonoBehaviour {
 				}
 				return g;
 			}else{
-				// When every prefab of a type is used up, it falls back to a weighted random type.
-				// If all types are used up, this recursion never ends.
-				return GetPrefab(InventoryItemType.random);
+				// When every prefab of a type is used up, it falls back to a weighted random type,
+				// as long as a prefab of a type that the random pick can choose is left; else none.
+				foreach(GameObject prefab in allItems){
+					InventoryItem item = prefab.GetComponent<InventoryItem>();
+					if(distribution.ContainsKey(item.type) && (!spawnCount.ContainsKey(prefab) || spawnCount[prefab]<item.count)){
+						return GetPrefab(InventoryItemType.random);
+					}
+				}
+				return null;
 			}
 		}
 	}

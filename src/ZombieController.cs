@@ -71,9 +71,13 @@ public class ZombieController : MonoBehaviour {
 		inventoryItemManager = GameObject.Find("_GameManager").GetComponent<InventoryItemManager>();
 		
 		// Higher difficulty lowers the loot chance; at difficulty 4 half of zombies carry loot.
+		// Once every item is spawned, there is no loot left to carry.
 		if(Random.value > PlayerPrefs.GetFloat("difficulty") / 8f){
-		InventoryItem loot = ((GameObject)Instantiate(inventoryItemManager.GetPrefab(InventoryItemType.random), transform.position, Quaternion.identity)).GetComponent<InventoryItem>();
+		GameObject lootPrefab = inventoryItemManager.GetPrefab(InventoryItemType.random);
+		if(lootPrefab != null){
+		InventoryItem loot = ((GameObject)Instantiate(lootPrefab, transform.position, Quaternion.identity)).GetComponent<InventoryItem>();
 		inventory.Stash(loot, false);
+		}
 		}
 	}
 

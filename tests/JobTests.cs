@@ -121,6 +121,13 @@ public class JobTests {
 		PlayerPrefs.SetFloat("difficulty", 2);
 		Game.Run("wait 0.04");
 		Assert.Equal("Food", Game.Get<PlayerController>("Victoria").inventory.GetCurrentItem().name);
+		// Once every item that a random pick can choose is spawned, none is left, and new zombies carry no loot.
+		while (items.GetPrefab(InventoryItemType.random) != null) { }
+		PlayerPrefs.SetFloat("difficulty", 0);
+		string output = Game.Run("wait 8");
+		PlayerPrefs.SetFloat("difficulty", 2);
+		Assert.Contains("state zombie_walking", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
