@@ -234,10 +234,10 @@ public class PlayerController : MonoBehaviour {
 						float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 315f;
 						transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 					} else if (Input.GetAxisRaw("Vertical") < -.15f && Input.GetAxisRaw ("Horizontal") < -.15f) {
-						float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 235f;
+						float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 225f;
 						transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 					} else if (Input.GetAxisRaw("Vertical") < -.15f && Input.GetAxisRaw ("Horizontal") > .15f) {
-						float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 145f;
+						float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 135f;
 						transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 					} else if (Input.GetAxisRaw("Vertical") > .15f && Input.GetAxisRaw ("Horizontal") > .15f) {
 						float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 45f;
@@ -488,10 +488,10 @@ public class PlayerController : MonoBehaviour {
 				float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 315f;
 				transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 			} else if (Input.GetAxisRaw("RightStick Y") < 0f && Input.GetAxisRaw ("RightStick X") < 0f) {
-				float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 235f;
+				float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 225f;
 				transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 			} else if (Input.GetAxisRaw("RightStick Y") < 0f && Input.GetAxisRaw ("RightStick X") > 0f) {
-				float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 145f;
+				float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 135f;
 				transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 			} else if (Input.GetAxisRaw("RightStick Y") > 0f && Input.GetAxisRaw ("RightStick X") > 0f) {
 				float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 45f;
