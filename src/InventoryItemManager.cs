@@ -79,9 +79,7 @@ public class InventoryItemManager : MonoBehaviour {
 			List<GameObject> matches = new List<GameObject>();
 			foreach(GameObject prefab in allItems){
 				if(prefab.GetComponent<InventoryItem>().type == type){
-					// A prefab may be chosen until its spawn tally reaches its count; prefabs
-					// never chosen are always eligible.
-					if(!spawnCount.ContainsKey(prefab) || spawnCount[prefab]<prefab.GetComponent<InventoryItem>().count){
+					if(IsLeft(prefab)){
 						matches.Add(prefab);
 					}
 				}
@@ -99,13 +97,18 @@ public class InventoryItemManager : MonoBehaviour {
 				// When every prefab of a type is used up, it falls back to a weighted random type,
 				// as long as a prefab of a type that the random pick can choose is left; else none.
 				foreach(GameObject prefab in allItems){
-					InventoryItem item = prefab.GetComponent<InventoryItem>();
-					if(distribution.ContainsKey(item.type) && (!spawnCount.ContainsKey(prefab) || spawnCount[prefab]<item.count)){
+					if(distribution.ContainsKey(prefab.GetComponent<InventoryItem>().type) && IsLeft(prefab)){
 						return GetPrefab(InventoryItemType.random);
 					}
 				}
 				return null;
 			}
 		}
+	}
+
+	// A prefab may be chosen until its spawn tally reaches its count; prefabs never chosen are
+	// always eligible.
+	bool IsLeft (GameObject prefab) {
+		return !spawnCount.ContainsKey(prefab) || spawnCount[prefab]<prefab.GetComponent<InventoryItem>().count;
 	}
 }
