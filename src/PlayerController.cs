@@ -227,20 +227,20 @@ public class PlayerController : MonoBehaviour {
 					}
 					
 					if(Input.GetAxisRaw("Vertical") > .15f && Input.GetAxisRaw ("Horizontal") < -.15f) {
-						// On a pad, asin of the vertical axis (in radians, times 57.29578 for
+						// On a pad, asin of the vertical axis (in radians, times Mathf.Rad2Deg for
 						// degrees) turns the stick into a heading. With vertical 0.5 that is 270 +
 						// 30 = 300 before the camera offset. The keyboard uses fixed 45 degree
 						// diagonals.
-						float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 315f;
+						float ang = gameManager.useXboxController ? 270 + Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 315f;
 						transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 					} else if (Input.GetAxisRaw("Vertical") < -.15f && Input.GetAxisRaw ("Horizontal") < -.15f) {
-						float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 225f;
+						float ang = gameManager.useXboxController ? 270 + Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 225f;
 						transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 					} else if (Input.GetAxisRaw("Vertical") < -.15f && Input.GetAxisRaw ("Horizontal") > .15f) {
-						float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 135f;
+						float ang = gameManager.useXboxController ? 90 - Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 135f;
 						transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 					} else if (Input.GetAxisRaw("Vertical") > .15f && Input.GetAxisRaw ("Horizontal") > .15f) {
-						float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 45f;
+						float ang = gameManager.useXboxController ? 90 - Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("Vertical")) : 45f;
 						transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 					} else if (Input.GetAxisRaw ("Vertical") > .3f) {
 						transform.rotation = Quaternion.Euler(new Vector3(0f, 0f + camRotOffset, 0f));
@@ -485,16 +485,16 @@ public class PlayerController : MonoBehaviour {
 
 		if (gameManager.useXboxController) {
 			if(Input.GetAxisRaw("RightStick Y") > 0f && Input.GetAxisRaw ("RightStick X") < 0f) {
-				float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 315f;
+				float ang = gameManager.useXboxController ? 270 + Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 315f;
 				transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 			} else if (Input.GetAxisRaw("RightStick Y") < 0f && Input.GetAxisRaw ("RightStick X") < 0f) {
-				float ang = gameManager.useXboxController ? 270 + 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 225f;
+				float ang = gameManager.useXboxController ? 270 + Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 225f;
 				transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 			} else if (Input.GetAxisRaw("RightStick Y") < 0f && Input.GetAxisRaw ("RightStick X") > 0f) {
-				float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 135f;
+				float ang = gameManager.useXboxController ? 90 - Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 135f;
 				transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 			} else if (Input.GetAxisRaw("RightStick Y") > 0f && Input.GetAxisRaw ("RightStick X") > 0f) {
-				float ang = gameManager.useXboxController ? 90 - 57.29578f*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 45f;
+				float ang = gameManager.useXboxController ? 90 - Mathf.Rad2Deg*Mathf.Asin (Input.GetAxisRaw("RightStick Y")) : 45f;
 				transform.rotation = Quaternion.Euler(new Vector3(0f, ang + camRotOffset, 0f));
 			} 
 		} else {
