@@ -354,11 +354,11 @@ public class PlayerController : MonoBehaviour {
 			bool backward = gameObject.transform.rotation.eulerAngles.y > 45f && gameObject.transform.rotation.eulerAngles.y < 190f;
 			
 			Vector3 rotation = victoriaAbdomen.transform.eulerAngles;
-			float zAngles = victoriaHip.transform.eulerAngles.y;
+			float hipYaw = victoriaHip.transform.eulerAngles.y;
 			// The pitch is kept within 0 to 35 degrees. The yaw is kept within 60 degrees either
 			// side of the hip's facing.
 			float xRotation = Mathf.Clamp(rotation.x - aimDirectionAxisY*ang * Time.deltaTime, 0, 35);
-			float yRotation = ClampAngle(!backward  ? rotation.y + aimDirectionAxisX*ang * Time.deltaTime : rotation.y - aimDirectionAxisX*ang * Time.deltaTime, zAngles - 60, zAngles + 60); 
+			float yRotation = ClampAngle(!backward  ? rotation.y + aimDirectionAxisX*ang * Time.deltaTime : rotation.y - aimDirectionAxisX*ang * Time.deltaTime, hipYaw - 60, hipYaw + 60); 
 			Quaternion targetRotation = Quaternion.Euler(xRotation, yRotation, 0f); 
 			victoriaAbdomen.rotation = targetRotation;
 		}
