@@ -12,9 +12,9 @@ public class ShoppingList : InventoryItem {
 		public InventoryItemType item;
 		public int maxAmount;
 	
-		public ShoppingEntry(InventoryItemType i, int a) {
-			this.item = i;
-			this.maxAmount = a;
+		public ShoppingEntry(InventoryItemType item, int maxAmount) {
+			this.item = item;
+			this.maxAmount = maxAmount;
 		}
 	}
 
@@ -60,11 +60,11 @@ public class ShoppingList : InventoryItem {
 		
 		// Randomly generate a shopping list
 		for (int i = 0; i < maxItems; i++) {
-			ShoppingEntry swap = possibleItems[i];
+			ShoppingEntry entry = possibleItems[i];
 			// The struct is copied out, changed and written back; the picked amount is between 1
 			// and the entry's original maximum, inclusive.
-			swap.maxAmount = Random.Range(1, possibleItems[i].maxAmount + 1);
-			possibleItems[i] = swap;
+			entry.maxAmount = Random.Range(1, possibleItems[i].maxAmount + 1);
+			possibleItems[i] = entry;
 			itemsToGet.Add(possibleItems[i]);
 		}
 	}
